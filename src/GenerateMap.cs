@@ -87,10 +87,16 @@ public class GenerateMap : MonoBehaviour
             do
             {
                 // Picks an earlier room; the index never reaches i - 1, and after 100 tries the
-                // last pick is kept even if it cannot expand.
+                // map ends here if the last pick cannot expand.
                 idPrev = (int)(Random.value * (i - 1));
                 limit++;
             } while (!map[idPrev].CanExpand() && limit < 100);
+            if (!map[idPrev].CanExpand())
+            {
+                size = i;
+                System.Array.Resize(ref map, i);
+                break;
+            }
 
             // Scans 8 to 15 directions cyclically and keeps the last open one, so idDir stays 0 if
             // none is open.
@@ -103,7 +109,7 @@ public class GenerateMap : MonoBehaviour
                     idDir = j % 4;
                 }
             }
-            each = (int)(Random.value * roomAssets.Length);
+            each = Random.Range(0, roomAssets.Length);
             map[i] = new Room(roomAssets[each], map[idPrev].pos + Direction[idDir]);
             map[idPrev].Expand(idDir);
             // Opens the opposite side on the new room: 0 and 1 swap, 2 and 3 swap.
@@ -118,7 +124,7 @@ public class GenerateMap : MonoBehaviour
         {
             // Index starts at 1 so the start room is never the end; after 100 tries a near room
             // may still be used.
-            each = (int)(Random.value * (size - 1)) + 1;
+            each = Random.Range(1, size);
             limit++;
         } while (Vector2.Distance(map[each].pos, Vector2.zero) <= distanceToEnd && limit < 100);
         map[each].assets = endRoomAsset;
@@ -168,7 +174,7 @@ public class GenerateMap : MonoBehaviour
     }
     public void SetCharacter()
     {
-        int each = (int)(Random.value * character.Length);
+        int each = Random.Range(0, character.Length);
         GameObject craptor = null;
         
         GameObject player = Instantiate(character[each], new Vector3(0, 7, 0), character[each].transform.rotation);

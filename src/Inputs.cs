@@ -24,11 +24,11 @@ public class Inputs : MonoBehaviour
     public string[] stop;
     public string[] dance;
     /// <summary>
-    /// Dictionary.Add throws on a duplicate key, so a word listed under two commands, or a second
-    /// Awake filling the static table again, fails.
+    /// Dictionary.Add throws on a duplicate key, so a word listed under two commands fails.
     /// </summary>
     void Awake()
     {
+        keyDico.Clear();
         foreach (string word in walk)
         {
             keyDico.Add(word, PlayerCommand.WALK);

@@ -50,4 +50,9 @@ public class SpeechToText : MonoBehaviour
             kr.Stop();
         }
     }
+
+    private void OnDestroy()
+    {
+        kr?.Dispose();
+    }
 }

@@ -30,6 +30,7 @@ public class KeywordRecognizer(string[] keywords, ConfidenceLevel minimumConfide
     }
 
     public void Stop() => IsRunning = false;
+    public void Dispose() => all.Remove(this);
 
     /// <summary>
     /// Every running recogniser whose keywords hold the phrase raises its event.

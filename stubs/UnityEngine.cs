@@ -98,6 +98,7 @@ public class Object
     public static void Destroy(GameObject obj)
     {
         Engine.scene.Remove(obj);
+        obj.components.ForEach(c => c.GetType().GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(c, null));
         obj.destroyed = true;
         obj.components.ForEach(c => c.destroyed = true);
     }

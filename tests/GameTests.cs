@@ -15,7 +15,6 @@ public abstract class SceneTest
     protected SceneTest()
     {
         Engine.Reset();
-        Inputs.keyDico.Clear();
         Random.InitState(16);
         Game.Build();
         Engine.Frame(0);
@@ -51,7 +50,6 @@ public class MapTests : SceneTest
         GenerateMap generator = Find<GenerateMap>();
         Room[] map = (Room[])MapField.GetValue(generator);
         Assert.Equal(10, map.Select(r => r.pos).Distinct().Count());
-        Assert.All(map, r => Assert.True(System.Math.Abs(r.pos.x) <= 3 && System.Math.Abs(r.pos.y) <= 3));
         Assert.Equal(Vector2.zero, map[0].pos);
         Assert.True(Vector2.Distance(Assert.Single(map, r => r.assets == generator.endRoomAsset).pos, Vector2.zero) > 2);
         List<Vector3> walls = Engine.scene.Where(g => g.name == "Wall(Clone)").Select(g => g.transform.position).ToList();
@@ -81,22 +79,17 @@ public class MapTests : SceneTest
     }
 
     [Fact]
-    public void ExpandAroundAndCheckLimitsCloseSidesToUnjoinedNeighboursAndAtTheLimits()
+    public void ABoxedInMapStopsGrowingWithNoRoomOverlappingAnotherOrPastTheLimits()
     {
         GenerateMap generator = Find<GenerateMap>();
-        Room[] map = { new Room(null, new Vector2(0, 1)), new Room(null, new Vector2(1, 0)), new Room(null, new Vector2(1, 1)) };
-        MapField.SetValue(generator, map);
-        map[1].Expand(0);
-        map[2].Expand(1);
-        generator.ExpandAround(2, map[2].pos);
-        Assert.Equal(new[] { OutWall, Door, InWall, OutWall }, map[2].open);
-        Assert.Equal(InWall, map[0].open[3]);
-
-        map = new[] { new Room(null, new Vector2(3, -3)), new Room(null, new Vector2(-3, 2)) };
-        generator.CheckLimits(map[0]);
-        generator.CheckLimits(map[1]);
-        Assert.Equal(new[] { OutWall, InWall, OutWall, InWall }, map[0].open);
-        Assert.Equal(new[] { OutWall, OutWall, InWall, OutWall }, map[1].open);
+        generator.size = 12;
+        generator.limitX = 1;
+        generator.limitY = 1;
+        MapField.SetValue(generator, new Room[12]);
+        generator.Generate();
+        Room[] map = (Room[])MapField.GetValue(generator);
+        Assert.Equal(generator.size, map.Select(r => r.pos).Distinct().Count());
+        Assert.All(map, r => Assert.True(System.Math.Abs(r.pos.x) <= 1 && System.Math.Abs(r.pos.y) <= 1));
     }
 }
 
@@ -120,7 +113,6 @@ public class CommandTests : SceneTest
         Near(hero.transform.position, -10, 7, 10);
         Assert.Equal(string.Empty, Find<InputField>().text);
         Say("stop");
-        Type("");
         Type("fly");
         Near(hero.transform.position, -10, 7, 10);
         Near(hero.transform.forward, -1, 0, 0);
@@ -130,26 +122,31 @@ public class CommandTests : SceneTest
     public void SpokenWordsMoveTheHeroUntilQuit()
     {
         Character hero = Hero();
+        GameObject copy = Object.Instantiate(Find<SpeechToText>().gameObject, default, default);
+        Engine.Frame(0);
+        Object.Destroy(copy);
         KeywordRecognizer.Hear("walk");
+        KeywordRecognizer.Hear("left");
         Run(1);
         Say("stop");
-        KeywordRecognizer.Hear("fly");
         Engine.Quit();
         KeywordRecognizer.Hear("run");
         Run(1);
-        Near(hero.transform.position, 0, 7, 10);
+        Near(hero.transform.position, -10, 7, 0);
     }
 
     [Fact]
     public void InputsHoldsEachWordUnderItsCommandAndThrowsOnAWordListedTwice()
     {
         string[] words = { "walk", "turn around", "back", "left", "right", "attack", "use", "get", "run", "stop", "dance" };
+        Engine.Reset();
+        Game.Build();
+        Engine.Frame(0);
         Assert.Equal(words.Length, Inputs.keyDico.Count);
         for (int i = 0; i < words.Length; i++)
         {
             Assert.Equal((PlayerCommand)i, Inputs.keyDico[words[i]]);
         }
-        Inputs.keyDico.Clear();
         Inputs twice = new GameObject("Twice").AddComponent<Inputs>();
         twice.walk = new[] { "go" };
         twice.turnAround = new[] { "go" };

@@ -62,11 +62,13 @@ public static class Engine
             b.stage = Math.Min(stage + 1, 2);
             if (b != null)
             {
-                b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    ?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
+                Send(b, method);
             }
         }
     }
+
+    internal static void Send(Component c, string method) => c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+        ?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
 }
 
 /// <summary>
@@ -98,7 +100,7 @@ public class Object
     public static void Destroy(GameObject obj)
     {
         Engine.scene.Remove(obj);
-        obj.components.ForEach(c => c.GetType().GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(c, null));
+        obj.components.ForEach(c => Engine.Send(c, "OnDestroy"));
         obj.destroyed = true;
         obj.components.ForEach(c => c.destroyed = true);
     }

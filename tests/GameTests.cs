@@ -12,7 +12,9 @@ using static Room.WallType;
 
 public abstract class SceneTest
 {
-    protected SceneTest()
+    protected SceneTest() => Load();
+
+    protected static void Load()
     {
         Engine.Reset();
         Random.InitState(16);
@@ -139,9 +141,7 @@ public class CommandTests : SceneTest
     public void InputsHoldsEachWordUnderItsCommandAndThrowsOnAWordListedTwice()
     {
         string[] words = { "walk", "turn around", "back", "left", "right", "attack", "use", "get", "run", "stop", "dance" };
-        Engine.Reset();
-        Game.Build();
-        Engine.Frame(0);
+        Load();
         Assert.Equal(words.Length, Inputs.keyDico.Count);
         for (int i = 0; i < words.Length; i++)
         {

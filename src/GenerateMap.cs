@@ -57,7 +57,7 @@ public class GenerateMap : MonoBehaviour
         Generate();
         for (int i = 0; i < size; i++)
         {
-            map[i].Instanciate(wallAsset, gameObject);
+            map[i].Instantiate(wallAsset, gameObject);
         }
 
         SetCharacter();
@@ -203,8 +203,8 @@ public class GenerateMap : MonoBehaviour
                     }
                     else//gener enemy
                     {
-                        GameObject ennemy = Instantiate(enemyGoblin, new Vector3(map[i].tile.transform.position.x, 7, map[i].tile.transform.position.z), enemyGoblin.transform.rotation);
-                        ennemy.transform.parent = gameObject.transform;
+                        GameObject enemy = Instantiate(enemyGoblin, new Vector3(map[i].tile.transform.position.x, 7, map[i].tile.transform.position.z), enemyGoblin.transform.rotation);
+                        enemy.transform.parent = gameObject.transform;
                     }
                 }
                 else if (Random.value < ratioPotion)//generer potion

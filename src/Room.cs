@@ -39,7 +39,7 @@ public class Room
     /// Places the tile at pos times the asset's width, then a wall at its edge on each side that is
     /// not a door, turned to lie along that side.
     /// </summary>
-    public void Instanciate(GameObject wallAsset, GameObject parent)
+    public void Instantiate(GameObject wallAsset, GameObject parent)
     {
         float size = assets.GetComponent<Renderer>().bounds.size.x;
         tile = Object.Instantiate(assets, new Vector3(pos.x * size, 0, pos.y * size), assets.transform.rotation);

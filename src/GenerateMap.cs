@@ -142,8 +142,7 @@ public class GenerateMap : MonoBehaviour
                     {
                         map[current].open[i] = Room.WallType.InWall;
                         // Same opposite-side rule as in Generate, e.g. side 2 maps to 3.
-                        int n = (i % 2 == 0) ? 1 : 0;
-                        map[j].open[(i) / 2 * 2 + n] = Room.WallType.InWall;
+                        map[j].open[i / 2 * 2 + ((i % 2 == 0) ? 1 : 0)] = Room.WallType.InWall;
                     }
                 }
             }
